@@ -5,21 +5,6 @@ using System.Runtime.Serialization;
 namespace Landeno.Catalogues.Update
 {
     /// <summary>
-    /// Enumeration to differ between database update file types.
-    /// </summary>
-    public enum CatalogueDatabaseUpdateFileType
-    {
-        /// <summary>
-        /// Apply update script
-        /// </summary>
-        UpdateScript,
-        /// <summary>
-        /// Copy database file
-        /// </summary>
-        DatabaseFile,
-    }
-    
-    /// <summary>
     /// Class for a catalogue database update file information
     /// </summary>
     [Serializable()]

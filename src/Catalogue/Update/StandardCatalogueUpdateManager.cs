@@ -1,9 +1,6 @@
 using System;
 
-using Landeno.Configurations;
 using Landeno.IO;
-using Landeno.IO.Ini;
-using Landeno.IO.Xml;
 using Landeno.Net;
 using Landeno.Security.Cryptography;
 

@@ -851,6 +851,30 @@ namespace Landeno.Catalogues.Update
 			return hasError;
 		}
 
+		/// <summary>
+		/// Executes the update file with the database file name as its argument, after a backup of the database.
+		/// </summary>
+		private bool ExecuteFile(CatalogueDatabaseUpdateFileInformation updateFileInformation, long globalBackupTimestamp, string catalogueUpdatePath, string catalogueDatabaseFileName)
+		{
+			bool hasError = false;
+
+			try
+			{
+				string backupFileName = CreateFileBackup(globalBackupTimestamp, catalogueDatabaseFileName, catalogueUpdatePath);
+				m_BackupFileNames.Add(backupFileName);
+				File.Copy(backupFileName, catalogueDatabaseFileName);
+
+				Process updateProcess = Processing.StartProcess(Path.Combine(catalogueUpdatePath, Path.GetFileName(updateFileInformation.DownloadUrl)), ProcessWindowStyle.Hidden, "\"" + catalogueDatabaseFileName + "\"", true);
+				hasError = updateProcess.ExitCode != 0;
+			}
+			catch
+			{
+				hasError = true;
+			}
+
+			return hasError;
+		}
+
         private void DeleteDownloadFiles(string catalogueUpdatePath, string updateIndexFilename, CatalogueDatabaseUpdateInformation relevantUpdate)
         {
             try
