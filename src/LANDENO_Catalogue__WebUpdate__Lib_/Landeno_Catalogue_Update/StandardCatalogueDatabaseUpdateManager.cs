@@ -31,6 +31,7 @@ namespace Landeno.Catalogues.Update
 		private int m_RelevantUpdateFileIndex = 0;
 
 		private List<string> m_BackupFileNames = new List<string>();
+		private Dictionary<string, string> m_BackupOriginFileNames = new Dictionary<string, string>();
 
 		private int m_RetryCounter = 0;
 		private int m_MaxRetries = 5;
@@ -173,7 +174,7 @@ namespace Landeno.Catalogues.Update
             //
             // Check update webserver
             //
-            if(!Connection.IsAvailable(updateIndexInfoUri.Scheme + "://" + updateIndexInfoUri.Host))
+            if(!Connection.IsAvailable(updateIndexInfoUri.GetLeftPart(UriPartial.Authority)))
             {
                 ErrorEventArgs errorArgs = new ErrorEventArgs(ErrorType.ConnectingUrl, "Error while connecting update location.", m_UpdateIndexInfoFileUrl);
             	InvokeError(errorArgs);
@@ -366,9 +367,9 @@ namespace Landeno.Catalogues.Update
                             //
             				Downloader databaseUpdateFileDownloader = new Downloader();
 		                    databaseUpdateFileDownloader.DownloadProgressChanged += new System.Net.DownloadProgressChangedEventHandler(DatabaseUpdateFileDownloader_DownloadProgressChanged);
-            				databaseUpdateFileDownloader.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(UpdateFileDownloader_DownloadFileCompleted);
+            				databaseUpdateFileDownloader.DownloadDataCompleted += new System.Net.DownloadDataCompletedEventHandler(DatabaseUpdateFileDownloader_DownloadDataCompleted);
 
-		                    string updateFileName = Path.Combine(m_CatalogueUpdatePath, m_RelevantUpdate.UpdateFiles[m_RelevantUpdateFileIndex].OriginFileName);
+		                    string updateFileName = Path.Combine(m_CatalogueUpdatePath, Path.GetFileName(m_RelevantUpdate.UpdateFiles[m_RelevantUpdateFileIndex].DownloadUrl));
 		                    
 		                    if(!Directory.Exists(m_CatalogueUpdatePath))
 		                    	Directory.CreateDirectory(m_CatalogueUpdatePath);
@@ -377,7 +378,7 @@ namespace Landeno.Catalogues.Update
 		                    // Always delete existing update to avoid errors while downloading or moving update file
 		                    //
 		                    File.Delete(updateFileName);
-		                    databaseUpdateFileDownloader.DownloadAsync(m_RelevantUpdate.UpdateFiles[m_RelevantUpdateFileIndex].DownloadUrl, updateFileName);
+		                    databaseUpdateFileDownloader.DownloadStreamAsync(m_RelevantUpdate.UpdateFiles[m_RelevantUpdateFileIndex].DownloadUrl);
 		                }
 		            	else
 		            	{
@@ -549,6 +550,7 @@ namespace Landeno.Catalogues.Update
 					ErrorEventArgs errorArgs = new ErrorEventArgs(ErrorType.Download, "The number of maximum download retries was reached.", m_MaxRetries);
             		InvokeError(errorArgs);
             		InvokeAborted(new AbortEventArgs(AbortReason.Error, errorArgs.Message, errorArgs));
+            		return;
 	            }
 			}
 			catch(Exception writeUpdateFileException)
@@ -746,7 +748,7 @@ namespace Landeno.Catalogues.Update
 				//
 				foreach(string backupFile in m_BackupFileNames)
 				{
-					string directoryName = Path.GetDirectoryName(backupFile);
+					string directoryName = Path.GetDirectoryName(m_BackupOriginFileNames[backupFile]);
 					string fileName = Path.GetFileName(backupFile);
 					string destFileName = fileName.Substring(fileName.IndexOf('_') + 1);
 					
@@ -776,6 +778,7 @@ namespace Landeno.Catalogues.Update
 			string backupName = Path.Combine(backupDirectory, globalBackupTimestamp + "_" + Path.GetFileName(fileName));
 
 			File.Move(fileName, backupName);
+			m_BackupOriginFileNames[backupName] = fileName;
 			
 			return backupName;
 		}
@@ -800,7 +803,7 @@ namespace Landeno.Catalogues.Update
 				//
 				// If required, refresh database file access permission
 				//
-				PermissionTools.SetFilePermissionIfRequired(m_CatalogueUpdatePath);
+				PermissionTools.SetFilePermissionIfRequired(existingDatabasePath);
 			}
 			catch
 			{
@@ -831,7 +834,7 @@ namespace Landeno.Catalogues.Update
 						//
 						// If required, refresh database file access permission
 						//
-						PermissionTools.SetFilePermissionIfRequired(m_CatalogueUpdatePath);
+						PermissionTools.SetFilePermissionIfRequired(oldFile);
 					}
 				}
 				else
@@ -840,7 +843,7 @@ namespace Landeno.Catalogues.Update
 					//
 					// If required, refresh database file access permission
 					//
-					PermissionTools.SetFilePermissionIfRequired(m_CatalogueUpdatePath);
+					PermissionTools.SetFilePermissionIfRequired(oldFile);
 				}
 			}
 			catch
