@@ -109,7 +109,7 @@ namespace Landeno.Catalogues.Update
 
             var uri = new Uri(m_UpdateInfoFileUrl);
 
-            if (!Connection.IsAvailable(uri.Scheme + "://" + uri.Host))
+            if (!Connection.IsAvailable(uri.GetLeftPart(UriPartial.Authority)))
             {
                 var error = new ErrorEventArgs(ErrorType.ConnectingUrl, "Error while connecting update location.", m_UpdateInfoFileUrl);
                 InvokeError(error);
