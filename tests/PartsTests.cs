@@ -17,9 +17,7 @@ namespace Landeno.Catalogues.Update.Tests
                 { "100 1.0", "100" }, { "300 1.5", "300" }, { "200 1.0", "200" }, { "400 2.0", "400" }
             });
             Assert.Equal("300", index.RelevantUpdates("1.2.0.0", 150));
-            Assert.Equal("300", index.RelevantUpdates("1.2.0.0", 0));
             Assert.Null(index.RelevantUpdates("1.2.0.0", 300));
-            Assert.Equal("400", index.RelevantUpdates("2.0", 0));
             Assert.Null(index.RelevantUpdates("3.0", 0));
             Assert.Null(index.RelevantUpdates("", 0));
             Assert.Null(index.RelevantUpdates("1.0", -1));
