@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization.Formatters.Binary;
-using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using Mono.Unix;
@@ -36,18 +34,6 @@ namespace Landeno.Catalogues.Update.Tests
             m_Server.Dispose();
         }
 
-        internal static string Checksum(byte[] data)
-        {
-            return BitConverter.ToString(MD5.Create().ComputeHash(data)).Replace("-", "");
-        }
-
-        internal static byte[] Serialize(object graph)
-        {
-            MemoryStream stream = new MemoryStream();
-            new BinaryFormatter().Serialize(stream, graph);
-            return stream.ToArray();
-        }
-
         private CatalogueDatabaseUpdateFileInformation ServeFile(CatalogueDatabaseUpdateFileType type, string originFileName, string downloadName, byte[] data)
         {
             return new CatalogueDatabaseUpdateFileInformation
@@ -56,7 +42,7 @@ namespace Landeno.Catalogues.Update.Tests
                 OriginFileName = originFileName,
                 DownloadUrl = m_Server.Put(downloadName, data),
                 OriginFileSize = data.Length,
-                OriginFileChecksum = Checksum(data)
+                OriginFileChecksum = UpdateData.Checksum(data)
             };
         }
 
@@ -67,7 +53,7 @@ namespace Landeno.Catalogues.Update.Tests
 
         private string ServeIndex(string name, Dictionary<string, object> updates)
         {
-            return m_Server.Put(name, Serialize(new CatalogueDatabaseUpdateIndex(updates)));
+            return m_Server.Put(name, UpdateData.Serialize(new CatalogueDatabaseUpdateIndex(updates)));
         }
 
         private string ServeIndex(CatalogueDatabaseUpdateInformation update)
@@ -142,7 +128,7 @@ namespace Landeno.Catalogues.Update.Tests
         public void FollowsARedirectOnlyWithItsChecksum()
         {
             string indexUrl = ServeIndex(Update());
-            string redirectUrl = m_Server.Put("redirect.dat", Serialize(new UrlRedirectInformation { Url = indexUrl, UrlCheckSum = Checksum(Encoding.UTF8.GetBytes(indexUrl)) }));
+            string redirectUrl = m_Server.Put("redirect.dat", UpdateData.Serialize(new UrlRedirectInformation { Url = indexUrl, UrlCheckSum = UpdateData.Checksum(Encoding.UTF8.GetBytes(indexUrl)) }));
             StandardCatalogueDatabaseUpdateManager manager = Manager(redirectUrl, Programs.Start(m_CatalogueFile));
             EventLog log = new EventLog(manager);
             manager.DownloadRelevantUpdateRequest += (sender, e) => manager.Cancel();
@@ -150,7 +136,7 @@ namespace Landeno.Catalogues.Update.Tests
             log.Wait();
             Assert.Equal(new[] { "Starting", "ReceivedRedirectInformation", "DownloadIndexInfoFileFinished", "ReportRelevantUpdate", "DownloadRelevantUpdateRequest", "Aborted" }, log.Names());
 
-            manager.UpdateIndexInfoFileUrl = m_Server.Put("redirect.dat", Serialize(new UrlRedirectInformation { Url = indexUrl, UrlCheckSum = Checksum(new byte[0]) }));
+            manager.UpdateIndexInfoFileUrl = m_Server.Put("redirect.dat", UpdateData.Serialize(new UrlRedirectInformation { Url = indexUrl, UrlCheckSum = UpdateData.Checksum(new byte[0]) }));
             log = new EventLog(manager);
             manager.StartUpdate();
             log.Wait();
@@ -162,7 +148,7 @@ namespace Landeno.Catalogues.Update.Tests
         public void StopsAfterMaxRetriesOfAFileWithAWrongChecksum()
         {
             CatalogueDatabaseUpdateFileInformation file = ServeFile(CatalogueDatabaseUpdateFileType.Database, "catalogue.db", "database.dat", Encoding.UTF8.GetBytes("new database"));
-            file.OriginFileChecksum = Checksum(new byte[0]);
+            file.OriginFileChecksum = UpdateData.Checksum(new byte[0]);
             StandardCatalogueDatabaseUpdateManager manager = Manager(ServeIndex(Update(file)), Programs.Start(m_CatalogueFile));
             manager.MaxRetries = 3;
             EventLog log = new EventLog(manager);

@@ -38,13 +38,13 @@ namespace Landeno.Catalogues.Update.Tests
                 Version = version,
                 FileName = "Setup.exe",
                 FileSize = m_Setup.Length,
-                FileChecksum = DatabaseUpdateTests.Checksum(m_Setup)
+                FileChecksum = UpdateData.Checksum(m_Setup)
             };
         }
 
         private EventLog Run(object release, Process catalogue, Action<StandardCatalogueUpdateManager> attach = null)
         {
-            byte[] data = release as byte[] ?? DatabaseUpdateTests.Serialize(release);
+            byte[] data = release as byte[] ?? UpdateData.Serialize(release);
             StandardCatalogueUpdateManager manager = new StandardCatalogueUpdateManager(m_Server.Put("release.dat", data), catalogue.Id, m_CatalogueFile, "", m_UpdateFolder);
             EventLog log = new EventLog(manager);
             if (attach != null)
@@ -106,7 +106,7 @@ namespace Landeno.Catalogues.Update.Tests
         public void RunsNoSetupWhoseChecksumDoesNotMatch()
         {
             CatalogueUpdateReleaseInformation release = Release("2.0.0.0");
-            release.FileChecksum = DatabaseUpdateTests.Checksum(new byte[0]);
+            release.FileChecksum = UpdateData.Checksum(new byte[0]);
             Process catalogue = Programs.Start(m_CatalogueFile);
             EventLog log = Run(release, catalogue);
             Assert.Equal(new[] { "Starting", "DownloadRequest", "DownloadFinished", "Error", "Aborted" }, log.Names());
@@ -129,8 +129,8 @@ namespace Landeno.Catalogues.Update.Tests
         [Fact]
         public void RefusesARedirectWithABadChecksum()
         {
-            string releaseUrl = m_Server.Put("real.dat", DatabaseUpdateTests.Serialize(Release("2.0.0.0")));
-            EventLog log = Run(new UrlRedirectInformation { Url = releaseUrl, UrlCheckSum = DatabaseUpdateTests.Checksum(Encoding.UTF8.GetBytes("elsewhere")) }, Programs.Start(m_CatalogueFile));
+            string releaseUrl = m_Server.Put("real.dat", UpdateData.Serialize(Release("2.0.0.0")));
+            EventLog log = Run(new UrlRedirectInformation { Url = releaseUrl, UrlCheckSum = UpdateData.Checksum(Encoding.UTF8.GetBytes("elsewhere")) }, Programs.Start(m_CatalogueFile));
             Assert.Equal(new[] { "Starting", "Error", "Aborted" }, log.Names());
             Assert.Equal(ErrorType.InvalidChecksum, log.Last<ErrorEventArgs>("Error").Type);
             Assert.False(m_Server.Hits.ContainsKey("real.dat"));

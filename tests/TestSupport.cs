@@ -8,6 +8,8 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Security.Cryptography;
 using System.Threading;
 using Microsoft.CSharp;
 using Xunit;
@@ -73,6 +75,21 @@ namespace Landeno.Catalogues.Update.Tests
         public void Dispose()
         {
             m_Listener.Close();
+        }
+    }
+
+    public static class UpdateData
+    {
+        public static string Checksum(byte[] data)
+        {
+            return BitConverter.ToString(MD5.Create().ComputeHash(data)).Replace("-", "");
+        }
+
+        public static byte[] Serialize(object graph)
+        {
+            MemoryStream stream = new MemoryStream();
+            new BinaryFormatter().Serialize(stream, graph);
+            return stream.ToArray();
         }
     }
 
