@@ -82,7 +82,7 @@ namespace Landeno.Catalogues.Update
                 if (FileUtilities.VersionToInts(versionFromDictionaryKey)[0] == catalogueAllowedVersion &&
                     timestampFromDictionaryKey > databaseTimestamp)
                 {
-                    timestampedUpdates.Add(timestampFromDictionaryKey, entry.Value);
+                    timestampedUpdates[timestampFromDictionaryKey] = entry.Value;
                     if (timestampFromDictionaryKey > highestTimestamp)
                     {
                         highestTimestamp = timestampFromDictionaryKey;

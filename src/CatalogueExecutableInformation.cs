@@ -48,6 +48,7 @@ namespace Landeno.Catalogues.Update
                 m_CataloguePath = Path.GetDirectoryName(value);
                 m_CatalogueExecutableFileName = Path.GetFileName(value);
                 m_CatalogueVersion = FileVersionInfo.GetVersionInfo(value).ProductVersion;
+                m_CatalogueProcessId = null;
                 Process[] processes = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(value));
                 if (processes.Length == 1)
                     m_CatalogueProcessId = processes[0].Id;

@@ -10,7 +10,7 @@ namespace Landeno.Catalogues.Update
     public static class PermissionTools
     {
         /// <summary>
-        /// Set folder permission to everyone full access, if current user has no write access.
+        /// Set folder permission to current user full access, if current user has no write access.
         /// </summary>
         public static void SetFolderPermissionIfRequired(string targetFolderPath)
         {
@@ -22,7 +22,7 @@ namespace Landeno.Catalogues.Update
                 PermissionManager.Functions permissionFunctions = new PermissionManager.Functions();
                 if (!permissionFunctions.FolderWriteAccess(targetFolderPath))
                 {
-                    permissionFunctions.SetPermissionToEveryoneFullAccess(targetFolderPath);
+                    permissionFunctions.SetPermissionToCurrentUserFullAccess(targetFolderPath);
                 }
             }
             catch
@@ -32,7 +32,7 @@ namespace Landeno.Catalogues.Update
 
         }
         /// <summary>
-        /// Set filename permission to everyone full access, if running as administrator.
+        /// Set filename permission to current user full access, if running as administrator.
         /// </summary>
         public static void SetFilePermissionIfRequired(string targetFileName)
         {
@@ -44,7 +44,7 @@ namespace Landeno.Catalogues.Update
                 PermissionManager.Functions permissionFunctions = new PermissionManager.Functions();
                 if (permissionFunctions.IsRunAsAdmin())
                 {
-                    permissionFunctions.SetFilePermissionToEveryoneFullDirect(targetFileName);
+                    permissionFunctions.SetFilePermissionToCurrentUserFullDirect(targetFileName);
                 }
             }
             catch

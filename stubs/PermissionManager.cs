@@ -18,12 +18,12 @@ namespace PermissionManager
         }
 
         /// <summary>
-        /// Gives everyone read, write and entry on the folder.
+        /// Gives the current user read, write and entry on the folder: the owner's bits, which the owner alone may set.
         /// </summary>
-        public void SetPermissionToEveryoneFullAccess(string folder)
+        public void SetPermissionToCurrentUserFullAccess(string folder)
         {
             UnixFileSystemInfo info = UnixFileSystemInfo.GetFileSystemEntry(folder);
-            info.FileAccessPermissions |= FileAccessPermissions.AllPermissions;
+            info.FileAccessPermissions |= FileAccessPermissions.UserReadWriteExecute;
         }
 
         /// <summary>
@@ -35,12 +35,12 @@ namespace PermissionManager
         }
 
         /// <summary>
-        /// Gives everyone read and write on the file.
+        /// Gives the current user read and write on the file: the owner's bits, which the owner alone may set.
         /// </summary>
-        public void SetFilePermissionToEveryoneFullDirect(string file)
+        public void SetFilePermissionToCurrentUserFullDirect(string file)
         {
             UnixFileSystemInfo info = UnixFileSystemInfo.GetFileSystemEntry(file);
-            info.FileAccessPermissions |= FileAccessPermissions.DefaultPermissions;
+            info.FileAccessPermissions |= FileAccessPermissions.UserRead | FileAccessPermissions.UserWrite;
         }
     }
 }

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using Mono.Unix;
-using Mono.Unix.Native;
 using Xunit;
 
 namespace Landeno.Catalogues.Update.Tests
@@ -91,7 +90,7 @@ namespace Landeno.Catalogues.Update.Tests
                 "CatalogueDatabaseUpdateStarting", "CatalogueStarting", "CatalogueStarted", "Finished" }, log.Names());
             Assert.Equal(FinishStatus.UpdateFinished, log.Last<FinishEventArgs>("Finished").Status);
             Assert.Equal(database, File.ReadAllBytes(m_DatabaseFile));
-            Assert.True(Syscall.geteuid() != 0 || new UnixFileInfo(m_DatabaseFile).FileAccessPermissions.HasFlag(FileAccessPermissions.OtherWrite));
+            Assert.False(new UnixFileInfo(m_DatabaseFile).FileAccessPermissions.HasFlag(FileAccessPermissions.OtherWrite));
             Assert.Equal("read me", File.ReadAllText(Path.Combine(Path.GetDirectoryName(m_CatalogueFile), "readme.txt")));
             Assert.True(catalogue.WaitForExit(5000));
             Assert.Equal(2, Programs.Runs(m_CatalogueFile, 2).Length);
@@ -145,6 +144,38 @@ namespace Landeno.Catalogues.Update.Tests
         }
 
         [Fact]
+        public void RefusesAnIndexThatHoldsATypeOtherThanUpdateInformation()
+        {
+            string indexUrl = ServeIndex("index.dat", new Dictionary<string, object>
+            {
+                { "200 1.0", Update(ServeFile(CatalogueDatabaseUpdateFileType.Database, "catalogue.db", "database.dat", Encoding.UTF8.GetBytes("new database"))) },
+                { "100 1.0", new Version(1, 0) }
+            });
+            StandardCatalogueDatabaseUpdateManager manager = Manager(indexUrl, Programs.Start(m_CatalogueFile));
+            EventLog log = new EventLog(manager);
+            manager.StartUpdate();
+            log.Wait();
+            Assert.Equal(new[] { "Starting", "Error", "Aborted" }, log.Names());
+            Assert.Equal(ErrorType.Exception, log.Last<ErrorEventArgs>("Error").Type);
+            Assert.Equal("old database", File.ReadAllText(m_DatabaseFile));
+        }
+
+        [Fact]
+        public void InstallsNoFileOutsideItsFolder()
+        {
+            string outsideFile = Path.Combine(Temp.Folder(), "outside.txt");
+            StandardCatalogueDatabaseUpdateManager manager = Manager(ServeIndex(Update(
+                ServeFile(CatalogueDatabaseUpdateFileType.Database, "../outside.db", "database.dat", Encoding.UTF8.GetBytes("new database")),
+                ServeFile(CatalogueDatabaseUpdateFileType.File, outsideFile, "file.txt", Encoding.UTF8.GetBytes("new file")))), Programs.Start(m_CatalogueFile));
+            EventLog log = new EventLog(manager);
+            manager.StartUpdate();
+            log.Wait();
+            Assert.Equal(FinishStatus.UpdateAborted, log.Last<FinishEventArgs>("Finished").Status);
+            Assert.False(File.Exists(Path.Combine(Path.GetDirectoryName(m_DatabaseFile), "..", "outside.db")));
+            Assert.False(File.Exists(outsideFile));
+        }
+
+        [Fact]
         public void StopsAfterMaxRetriesOfAFileWithAWrongChecksum()
         {
             CatalogueDatabaseUpdateFileInformation file = ServeFile(CatalogueDatabaseUpdateFileType.Database, "catalogue.db", "database.dat", Encoding.UTF8.GetBytes("new database"));
@@ -160,6 +191,12 @@ namespace Landeno.Catalogues.Update.Tests
             Assert.Equal(3, manager.NumberOfRetries);
             Assert.Equal(3, m_Server.Hits["database.dat"]);
             Assert.Equal("old database", File.ReadAllText(m_DatabaseFile));
+
+            log = new EventLog(manager);
+            manager.StartUpdate();
+            log.Wait();
+            Assert.Equal(AbortReason.Error, log.Last<AbortEventArgs>("Aborted").Reason);
+            Assert.Equal(6, m_Server.Hits["database.dat"]);
         }
 
         [Fact]

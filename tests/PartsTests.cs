@@ -51,14 +51,14 @@ namespace Landeno.Catalogues.Update.Tests
             string folder = Temp.Folder();
             string file = Path.Combine(folder, "catalogue.db");
             File.WriteAllText(file, "");
-            new UnixFileInfo(file).FileAccessPermissions = FileAccessPermissions.UserRead | FileAccessPermissions.UserWrite;
+            new UnixFileInfo(file).FileAccessPermissions = FileAccessPermissions.UserRead;
             new UnixDirectoryInfo(folder).FileAccessPermissions = FileAccessPermissions.UserRead | FileAccessPermissions.UserExecute;
 
             PermissionTools.SetFilePermissionIfRequired(file);
             PermissionTools.SetFolderPermissionIfRequired(folder);
 
-            Assert.Equal(administrator ? FileAccessPermissions.DefaultPermissions : FileAccessPermissions.UserRead | FileAccessPermissions.UserWrite, new UnixFileInfo(file).FileAccessPermissions);
-            Assert.Equal(administrator ? FileAccessPermissions.UserRead | FileAccessPermissions.UserExecute : FileAccessPermissions.AllPermissions, new UnixDirectoryInfo(folder).FileAccessPermissions);
+            Assert.Equal(administrator ? FileAccessPermissions.UserRead | FileAccessPermissions.UserWrite : FileAccessPermissions.UserRead, new UnixFileInfo(file).FileAccessPermissions);
+            Assert.Equal(administrator ? FileAccessPermissions.UserRead | FileAccessPermissions.UserExecute : FileAccessPermissions.UserReadWriteExecute, new UnixDirectoryInfo(folder).FileAccessPermissions);
         }
     }
 }

@@ -127,6 +127,19 @@ namespace Landeno.Catalogues.Update.Tests
         }
 
         [Fact]
+        public void RefusesABinaryOrSoapReleaseFileOfAnotherType()
+        {
+            MemoryStream stream = new MemoryStream();
+            new SoapFormatter().Serialize(stream, new Version(2, 0));
+            foreach (byte[] release in new[] { UpdateData.Serialize(new Version(2, 0)), stream.ToArray() })
+            {
+                EventLog log = Run(release, Programs.Start(m_CatalogueFile));
+                Assert.Equal(new[] { "Starting", "Error", "Aborted" }, log.Names());
+                Assert.Equal(ErrorType.Exception, log.Last<ErrorEventArgs>("Error").Type);
+            }
+        }
+
+        [Fact]
         public void RefusesARedirectWithABadChecksum()
         {
             string releaseUrl = m_Server.Put("real.dat", UpdateData.Serialize(Release("2.0.0.0")));

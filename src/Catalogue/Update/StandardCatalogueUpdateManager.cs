@@ -152,13 +152,13 @@ namespace Landeno.Catalogues.Update
 
             try
             {
-                obj = DataStreamUtilities.Deserialize(e.Result);
+                obj = DataStreamUtilities.Deserialize(e.Result, new UpdateInformationBinder());
             }
             catch
             {
                 try
                 {
-                    obj = DataStreamUtilities.DeserializeSoap(e.Result);
+                    obj = DataStreamUtilities.DeserializeSoap(e.Result, new UpdateInformationBinder());
                 }
                 catch (Exception ee)
                 {

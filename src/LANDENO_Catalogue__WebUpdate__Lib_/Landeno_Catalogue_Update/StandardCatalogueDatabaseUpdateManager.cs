@@ -163,6 +163,7 @@ namespace Landeno.Catalogues.Update
             // Reset cancel flag
             //
 			m_Cancel = false;
+			m_RetryCounter = 0;
 
             //
             // Raise the Starting event.
@@ -228,13 +229,13 @@ namespace Landeno.Catalogues.Update
 			//
 			try
 			{
-				resultObject = DataStreamUtilities.Deserialize(e.Result);
+				resultObject = DataStreamUtilities.Deserialize(e.Result, new UpdateInformationBinder());
 			}
 			catch
 			{
 				try
 				{
-					resultObject = DataStreamUtilities.DeserializeSoap(e.Result);
+					resultObject = DataStreamUtilities.DeserializeSoap(e.Result, new UpdateInformationBinder());
 				}
 				catch(Exception updateIndexFileException)
 				{
@@ -433,7 +434,7 @@ namespace Landeno.Catalogues.Update
                 databaseUpdateFileDownloader.DownloadProgressChanged += new System.Net.DownloadProgressChangedEventHandler(DatabaseUpdateFileDownloader_DownloadProgressChanged);
                 databaseUpdateFileDownloader.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(UpdateFileDownloader_DownloadFileCompleted);
 
-                string updateFileName = Path.Combine(m_CatalogueUpdatePath, m_RelevantUpdate.UpdateFiles[m_RelevantUpdateFileIndex].OriginFileName);
+                string updateFileName = Path.Combine(m_CatalogueUpdatePath, Path.GetFileName(m_RelevantUpdate.UpdateFiles[m_RelevantUpdateFileIndex].DownloadUrl));
                 
                 if(!Directory.Exists(m_CatalogueUpdatePath))
                 	Directory.CreateDirectory(m_CatalogueUpdatePath);
@@ -691,6 +692,11 @@ namespace Landeno.Catalogues.Update
 			// Get actual ticks
 			//
 			long globalBackupTimestamp = DateTime.UtcNow.Ticks;
+
+			//
+			// Keep the backups of this update alone
+			//
+			m_BackupFileNames.Clear();
 			
 			//
 			// Init update success check buffer
@@ -783,6 +789,20 @@ namespace Landeno.Catalogues.Update
 			return backupName;
 		}
 
+		/// <summary>
+		/// Combines a folder with a file name of the update index; throws when the file would lie outside the folder.
+		/// </summary>
+		private static string CombineInFolder(string folder, string fileName)
+		{
+			string folderPath = Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+			string filePath = Path.GetFullPath(Path.Combine(folderPath, fileName));
+
+			if(!filePath.StartsWith(folderPath, StringComparison.Ordinal))
+				throw new UnauthorizedAccessException("The update file " + fileName + " lies outside " + folder + ".");
+
+			return filePath;
+		}
+
         /// <summary>
         /// Exchanges the Database.
         /// </summary>
@@ -792,7 +812,7 @@ namespace Landeno.Catalogues.Update
 
 			try
 			{
-				string existingDatabasePath = Path.Combine(Path.GetDirectoryName(catalogueDatabaseFileName), updateFileInformation.OriginFileName);
+				string existingDatabasePath = CombineInFolder(Path.GetDirectoryName(catalogueDatabaseFileName), updateFileInformation.OriginFileName);
 
 				if(File.Exists(existingDatabasePath))
 				{
@@ -822,7 +842,7 @@ namespace Landeno.Catalogues.Update
 			
 			try
 			{
-				string oldFile = Path.Combine(cataloguePath, updateFileInformation.OriginFileName);
+				string oldFile = CombineInFolder(cataloguePath, updateFileInformation.OriginFileName);
 
 				if(File.Exists(oldFile))
 				{
@@ -905,7 +925,7 @@ namespace Landeno.Catalogues.Update
             {
             	foreach(string fileName in backupFileNames)
                 {
-                    File.Delete(Path.Combine(Path.Combine(catalogueUpdatePath, "Backup"), fileName));
+                    File.Delete(Path.Combine(Path.Combine(catalogueUpdatePath, "Backup"), Path.GetFileName(fileName)));
                 }
             	
             	string[] files = Directory.GetFiles(Path.Combine(catalogueUpdatePath, "Backup"), "*.*");
