@@ -85,9 +85,7 @@ namespace Landeno.Catalogues.Update
         {
             get 
             {
-                if (!m_CatalogueProcessId.HasValue)
-                    return null;
-                return new int?(m_CatalogueProcessId.GetValueOrDefault());
+                return m_CatalogueProcessId;
             }
             set { m_CatalogueProcessId = value; }
         }
