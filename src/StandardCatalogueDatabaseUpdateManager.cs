@@ -904,9 +904,9 @@ namespace Landeno.Catalogues.Update
             {
                 File.Delete(Path.Combine(catalogueUpdatePath, updateIndexFilename));
                 
-                foreach(CatalogueDatabaseUpdateFileInformation fileName in relevantUpdate.UpdateFiles)
+                foreach(CatalogueDatabaseUpdateFileInformation updateFile in relevantUpdate.UpdateFiles)
                 {
-                    File.Delete(Path.Combine(catalogueUpdatePath, Path.GetFileName(fileName.DownloadUrl)));
+                    File.Delete(Path.Combine(catalogueUpdatePath, Path.GetFileName(updateFile.DownloadUrl)));
                 }
                 
                 string[] files = Directory.GetFiles(catalogueUpdatePath, "*.*");

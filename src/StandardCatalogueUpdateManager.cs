@@ -266,9 +266,9 @@ namespace Landeno.Catalogues.Update
 
             PermissionTools.SetFolderPermissionIfRequired(m_CatalogueUpdatePath);
 
-            var updateinfodownloader = new Downloader();
-            updateinfodownloader.DownloadProgressChanged += UpdateFileDownloader_DownloadProgressChanged;
-            updateinfodownloader.DownloadFileCompleted += UpdateFileDownloader_DownloadFileCompleted;
+            var updateFileDownloader = new Downloader();
+            updateFileDownloader.DownloadProgressChanged += UpdateFileDownloader_DownloadProgressChanged;
+            updateFileDownloader.DownloadFileCompleted += UpdateFileDownloader_DownloadFileCompleted;
 
             var filepath = System.IO.Path.Combine(m_CatalogueUpdatePath, m_DownloadFileInfo.FileName);
 
@@ -279,7 +279,7 @@ namespace Landeno.Catalogues.Update
 
             System.IO.File.Delete(filepath);
 
-            updateinfodownloader.DownloadAsync(url, filepath);
+            updateFileDownloader.DownloadAsync(url, filepath);
         }
 
         private void UpdateFileDownloader_DownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
