@@ -280,7 +280,7 @@ namespace Landeno.Catalogues.Update
 		#endregion
 
 		/// <summary>
-		/// DownloadCatalogueUpdateInformationFileCompletedArgs constructor.
+		/// DownloadUpdateIndexFileCompletedEventArgs constructor.
 		/// </summary>
 		/// <param name="downloadCompletedEventArgs">WebClient.DownloadFileCompleted event arguments.</param>
 		/// <param name="optional">Optional container.</param>
@@ -443,13 +443,13 @@ namespace Landeno.Catalogues.Update
 	public class AbortEventArgs : EventArgs
 	{
 		/// <summary>
-		/// AbortDialogEventArgs constructor.
+		/// AbortEventArgs constructor.
 		/// </summary>
 		public AbortEventArgs()
 		{
 		}
 		/// <summary>
-		/// AbortDialogEventArgs constructor.
+		/// AbortEventArgs constructor.
 		/// </summary>
 		/// <param name="reason">Catalogue update AbortReason.</param>
 		/// <param name="message">Catalogue abort message.</param>

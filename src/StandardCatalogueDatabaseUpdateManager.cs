@@ -334,7 +334,7 @@ namespace Landeno.Catalogues.Update
                         m_DialuxCloseRequired = m_RelevantUpdate.DialuxCloseRequired;
 
                         //
-                        // Invoke the DownloadDatabaseUpdateRequest event.
+                        // Invoke the DownloadRelevantUpdateRequest event.
                         //
                         this.InvokeDownloadRelevantUpdateRequest(new RequestEventArgs("New catalogue database update available", m_RelevantUpdate));
                         
@@ -348,7 +348,7 @@ namespace Landeno.Catalogues.Update
                         }
 
 	                    //
-                        // Invoke the DownloadDatabaseUpdateStarting event.
+                        // Invoke the DownloadRelevantUpdateStarting event.
                         //
                         InvokeDownloadRelevantUpdateStarting(new EventArgs());
 
@@ -606,7 +606,7 @@ namespace Landeno.Catalogues.Update
 		private void PerformUpdate()
 		{
             //
-            // Invoke the UpdateDatabaseRequest event.
+            // Invoke the CatalogueDatabaseUpdateRequest event.
             //
             this.InvokeCatalogueDatabaseUpdateRequest(new RequestEventArgs("Ready to update the catalogue database.", m_RelevantUpdate));
 
@@ -627,7 +627,7 @@ namespace Landeno.Catalogues.Update
 	            while(DIALuxProgram.IsDialuxProcessRunning() && !m_Cancel)
 	            {
 	                //
-	                // Invoke the CheckDialuxRunning event.
+	                // Invoke the DialuxClosingRequest event.
 	                //
 	                InvokeDialuxClosingRequest(new RequestEventArgs("DIALux has to be closed.", null));
 	                System.Threading.Thread.Sleep(200);
